@@ -107,6 +107,12 @@ public class GGameManager : MonoBehaviour
         }
     }
 
+    // Invoked 0.3 s after the first Escape release: the count starts again from 0.
+    void Disable_DoubleClick()
+    {
+        exitCountValue = 0;
+    }
+
     private bool isFlyingScoreAddCorPlaying;
 
     private IEnumerator AddFlyingScore(GameObject m_thisLand)

@@ -25,8 +25,7 @@ public class ProgressBar : MonoBehaviour
     //생성될 시 출발지점과 도착지점을 return 해준다
     void Synchronize()
     {
-        // These values are read only once in Awake, so later changes in GDataBank do not move the
-        // bar.
+        // Update reads these again every frame, so the bar follows the values in GDataBank.
         startZ = GDataBank.Instance.startLandposZ;
         endZ = GDataBank.Instance.lastLandposZ;
         playerZ = GDataBank.Instance.playerPositionfromStart;
@@ -34,6 +33,8 @@ public class ProgressBar : MonoBehaviour
 
     private void Update()
     {
+        Synchronize();
+
         //현재 위치
         float nowWay = endZ - startZ;
 
