@@ -138,7 +138,7 @@ public static class GameScene
         var plain = CourseLand("PlainLand", 0, info =>
         {
             info.randomX = 2; info.nextLandZ = 24; info.perfectZone = true; info.perfectGap = 1.5f;
-            info.warigariEnable = true; info.boosterEnablePercent = 30;
+            info.warigariEnable = true; info.boosterEnablePercent = 10;
         });
         var trampoline = CourseLand("TrampolineLand", 1, info => { info.randomX = 1; info.nextLandZ = 10; info.EnableFlyingtime = true; });
         var boost = CourseLand("BoostLand", 5, info => { info.nextLandZ = 54; info.EnableFlyingtime = true; });
@@ -146,7 +146,7 @@ public static class GameScene
         var bumper = CourseLand("BumperLand", 2, info => { info.nextLandZ = 64; });
         var gatter = CourseLand("GatterLand", 4, info => { info.nextLandZ = 24; info.makeAmount = 2; });
         Trigger(gatter, "GatterZone", new Vector3(0, 2, 0), new Vector3(LandWidth, 3, LandLength), "Untagged", typeof(OnTriggerGatter));
-        maker.landPrefab = new[] { Prefab(plain), Prefab(trampoline), Prefab(boost), Prefab(bumper), Prefab(gatter) };
+        maker.landPrefab = new[] { Prefab(plain), Prefab(trampoline), Prefab(gatter), Prefab(bumper), Prefab(boost) };
 
         maker.backgroundPrefab = new[] { Prefab(new GameObject("Scenery1")), Prefab(new GameObject("Scenery2")) };
         maker.lastLandPrefab = Prefab(MakeLastLand());

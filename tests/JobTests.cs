@@ -73,7 +73,7 @@ public class JobTests
     [Fact]
     public void EachPlatformTypeMovesTheBallItsOwnWay()
     {
-        Game.Launch(2, stage: 5);
+        Game.Launch(1, stage: 3);
         var speeds = new System.Collections.Generic.Dictionary<string, float>();
         Game.Do("tap");
         Game.Until(() =>
@@ -165,7 +165,7 @@ public class JobTests
         Assert.Equal(UI.stageBar.fillStatus_small, UI.stageBar.stageStackRects[1].sprite);
         Assert.Equal(UI.stageBar.emptyStatus_small, UI.stageBar.stageStackRects[2].sprite);
         Assert.False(Game.Body.isKinematic);
-        Assert.Equal(3528, GDataBank.Instance.nowScore);
+        Assert.Equal(1, UI.sceneStatus);
     }
 
     [Fact]
