@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +27,8 @@ static class Game
         foreach (var c in commands) Assert.True(Program.Play(c), c);
     }
 
+    public static GUiController UI => GUiController.Instance;
+    public static string[] Messages => Engine.ActiveComponents<TextMeshProUGUI>().Where(t => t.gameObject.name == "Message(Clone)").Select(t => t.text).ToArray();
     public static GameObject Ball => GPlayerSpawner.Instance.nowPlayer;
     public static Rigidbody Body => Ball.GetComponent<Rigidbody>();
     public static GPlayerMover Mover => Ball.GetComponent<GPlayerMover>();

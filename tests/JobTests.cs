@@ -7,9 +7,7 @@ using Xunit;
 /// <summary>One test a job of the game, each played the way a player would.</summary>
 public class JobTests
 {
-    static GUiController UI => GUiController.Instance;
     static bool Shown(Component c) => c.gameObject.activeInHierarchy;
-    static string[] Messages => Engine.ActiveComponents<TextMeshProUGUI>().Where(t => t.gameObject.name == "Message(Clone)").Select(t => t.text).ToArray();
 
     [Fact]
     public void LaunchShowsTheReadyScreenOverABuiltCourse()
@@ -25,11 +23,11 @@ public class JobTests
         Assert.True(Engine.ActiveComponents<Transform>().Count(t => t.gameObject.name.StartsWith("Scenery")) > 4 * lands.Count);
         Assert.Equal(new Vector3(0, 25, 0).ToString(), Game.Ball.transform.position.ToString());
         Assert.True(Game.Body.isKinematic);
-        Assert.True(Shown(UI.text_BestScore) && Shown(UI.Image_Title) && Shown(UI.tutorialBar) && !Shown(UI.text_Score));
-        Assert.Equal("1", UI.stageBar.text_presentStage.text);
-        Assert.Equal("2", UI.stageBar.text_nextStage.text);
-        Assert.Contains((Color32)Camera.main.backgroundColor, UI.fogAndCameraColor.Select(c => c));
-        Assert.Equal(0, UI.GetComponent<CanvasScaler>().matchWidthOrHeight);
+        Assert.True(Shown(Game.UI.text_BestScore) && Shown(Game.UI.Image_Title) && Shown(Game.UI.tutorialBar) && !Shown(Game.UI.text_Score));
+        Assert.Equal("1", Game.UI.stageBar.text_presentStage.text);
+        Assert.Equal("2", Game.UI.stageBar.text_nextStage.text);
+        Assert.Contains((Color32)Camera.main.backgroundColor, Game.UI.fogAndCameraColor.Select(c => c));
+        Assert.Equal(0, Game.UI.GetComponent<CanvasScaler>().matchWidthOrHeight);
     }
 
     [Fact]
@@ -37,8 +35,8 @@ public class JobTests
     {
         Game.Launch(1);
         Game.Do("tap");
-        Assert.Equal(1, UI.sceneStatus);
-        Assert.True(Shown(UI.text_Score) && !Shown(UI.Image_Title) && !Shown(UI.tutorialBar));
+        Assert.Equal(1, Game.UI.sceneStatus);
+        Assert.True(Shown(Game.UI.text_Score) && !Shown(Game.UI.Image_Title) && !Shown(Game.UI.tutorialBar));
         Assert.False(Game.Body.isKinematic);
         Assert.Contains("inGameStartSound", Engine.soundsStarted);
         Game.Do("wait 0.5");
@@ -95,7 +93,7 @@ public class JobTests
         Game.Do("tap", "wait 1");
         Assert.InRange(GDataBank.Instance.nowScore, 8, 10);
         Game.Until(() => Game.LandName == "TrampolineLand(Clone)" && GDataBank.Instance.flyingScore > 20);
-        Assert.True(Shown(UI.text_FlyingScore));
+        Assert.True(Shown(Game.UI.text_FlyingScore));
         Assert.Contains("flyingTallyUpStartSound", Engine.soundsStarted);
         int flying = 0, before = 0;
         Game.Until(() =>
@@ -104,7 +102,7 @@ public class JobTests
             return Game.LandName != "TrampolineLand(Clone)";
         });
         Engine.Frame();
-        Assert.Contains("+ " + flying, Messages);
+        Assert.Contains("+ " + flying, Game.Messages);
         Assert.InRange(GDataBank.Instance.nowScore - before, flying, flying + 1);
     }
 
@@ -115,7 +113,7 @@ public class JobTests
         Game.Do("tap");
         Game.Until(() => Game.Mover.perfectCombo == 1);
         Assert.Equal(300, GDataBank.Instance.perfectScore);
-        Assert.Contains("PERFECT!\n+300", Messages);
+        Assert.Contains("PERFECT!\n+300", Game.Messages);
         Assert.Contains("combo1", Engine.soundsStarted);
         Assert.True(Game.Mover.perfectEffect[0].isPlaying);
         Assert.Contains(Engine.ActiveComponents<Image>(), i => i.gameObject.name == "WhitePan(Clone)");
@@ -128,12 +126,12 @@ public class JobTests
         Game.Do("tap");
         Game.Until(() => Game.LandName == "PlainLand(Clone)");
         Game.Do("swipe 5000");
-        Game.Until(() => UI.sceneStatus == 2, 3);
+        Game.Until(() => Game.UI.sceneStatus == 2, 3);
         Game.Do("wait 1");
         Assert.True(GPlayerSpawner.Instance.isPlayerDead);
-        Assert.True(Shown(UI.button_Restart.transform) && Shown(UI.scroeIs) && Shown(UI.text_BestScore));
+        Assert.True(Shown(Game.UI.button_Restart.transform) && Shown(Game.UI.scroeIs) && Shown(Game.UI.text_BestScore));
         Assert.Equal(GDataBank.Instance.nowScore, PlayerPrefs.GetInt("BestScore", 0));
-        Assert.Equal("" + GDataBank.Instance.nowScore, UI.text_BestScore.text);
+        Assert.Equal("" + GDataBank.Instance.nowScore, Game.UI.text_BestScore.text);
         Assert.Contains("dieSound", Engine.soundsStarted);
         Assert.Equal(0.3f, GSoundController.Instance.GetComponent<AudioSource>().volume, 2);
     }
@@ -143,12 +141,12 @@ public class JobTests
     {
         Game.Launch(1);
         Game.Do("tap", "wait 1.2", "swipe 5000", "wait 4");
-        Assert.Equal(2, UI.sceneStatus);
+        Assert.Equal(2, Game.UI.sceneStatus);
         var oldStart = GStageMaker.Instance.nowStartLand;
         Game.Do("restart", "wait 0.5");
-        Assert.Equal(0, UI.sceneStatus);
+        Assert.Equal(0, Game.UI.sceneStatus);
         Assert.Equal(0, GDataBank.Instance.nowScore);
-        Assert.False(Shown(UI.button_Restart.transform));
+        Assert.False(Shown(Game.UI.button_Restart.transform));
         Assert.True(oldStart == null && GStageMaker.Instance.nowStartLand != null && GStageMaker.Instance.nowLastLand != null);
         Assert.Equal(new Vector3(0, 25, 0).ToString(), Game.Ball.transform.position.ToString());
         Game.Do("tap", "wait 1");
@@ -162,10 +160,10 @@ public class JobTests
         Game.Do("tap");
         Game.Until(() => GDataBank.Instance.stageStack == 1);
         Assert.Contains("stageStackClearSound", Engine.soundsStarted);
-        Assert.Equal(UI.stageBar.fillStatus_small, UI.stageBar.stageStackRects[1].sprite);
-        Assert.Equal(UI.stageBar.emptyStatus_small, UI.stageBar.stageStackRects[2].sprite);
+        Assert.Equal(Game.UI.stageBar.fillStatus_small, Game.UI.stageBar.stageStackRects[1].sprite);
+        Assert.Equal(Game.UI.stageBar.emptyStatus_small, Game.UI.stageBar.stageStackRects[2].sprite);
         Assert.False(Game.Body.isKinematic);
-        Assert.Equal(1, UI.sceneStatus);
+        Assert.Equal(1, Game.UI.sceneStatus);
     }
 
     [Fact]
@@ -208,9 +206,9 @@ public class JobTests
     {
         Game.Launch(1);
         Game.Do("tap", "wait 3");
-        var fill = UI.GetComponent<ProgressBar>().fillProduct;
-        Assert.Equal((int)Game.Ball.transform.position.z, UI.progressBar.value);
-        Assert.Equal((int)GDataBank.Instance.lastLandposZ, UI.progressBar.maxValue);
+        var fill = Game.UI.GetComponent<ProgressBar>().fillProduct;
+        Assert.Equal((int)Game.Ball.transform.position.z, Game.UI.progressBar.value);
+        Assert.Equal((int)GDataBank.Instance.lastLandposZ, Game.UI.progressBar.maxValue);
         float early = fill.fillAmount;
         Game.Do("wait 3");
         Assert.True(early > 0 && fill.fillAmount > early);
@@ -226,7 +224,7 @@ public class JobTests
         int best = GDataBank.Instance.BestScore_LOCAL;
         Assert.True(best > 0);
         Game.Launch(1, keepPrefs: true);
-        Assert.Equal("" + best, UI.text_BestScore.text);
-        Assert.Equal("2", UI.stageBar.text_presentStage.text);
+        Assert.Equal("" + best, Game.UI.text_BestScore.text);
+        Assert.Equal("2", Game.UI.stageBar.text_presentStage.text);
     }
 }

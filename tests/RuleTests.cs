@@ -7,9 +7,7 @@ using Xunit;
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class RuleTests
 {
-    static GUiController UI => GUiController.Instance;
     static string PinText => GameObject.FindGameObjectWithTag("PinScoreText").GetComponent<TextMeshPro>().text;
-    static string[] Messages => Engine.ActiveComponents<TextMeshProUGUI>().Where(t => t.gameObject.name == "Message(Clone)").Select(t => t.text).ToArray();
 
     [Theory]
     [InlineData(1, 12)]
@@ -39,7 +37,7 @@ public class RuleTests
         Assert.Equal(GDataBank.Instance.nowScore, GDataBank.Instance.BestScore_LOCAL);
         // Built while the stack stood at 4: one platform kind more.
         Assert.Contains(3, GStageMaker.Instance.prefabList);
-        Assert.Equal(UI.stageBar.emptyStatus_large, UI.stageBar.stageStackRects[4].sprite);
+        Assert.Equal(Game.UI.stageBar.emptyStatus_large, Game.UI.stageBar.stageStackRects[4].sprite);
     }
 
     [Fact]
@@ -60,7 +58,7 @@ public class RuleTests
         Game.Do("tap");
         Game.Until(() => Game.LandName == "GatterLand(Clone)");
         Engine.Frame();
-        Assert.Contains("GATTER", Messages);
+        Assert.Contains("GATTER", Game.Messages);
         float x = Game.Ball.transform.position.x;
         Game.Do("swipe 300");
         Assert.Equal(x, Game.Ball.transform.position.x);
@@ -84,7 +82,7 @@ public class RuleTests
         Assert.Equal(0, Game.Mover.perfectCombo);
         Assert.Equal(GDataBank.Instance.initialPerfectScore, GDataBank.Instance.perfectScore);
         Assert.All(Game.Mover.perfectEffect, e => Assert.False(e.isPlaying));
-        Assert.Equal(1, UI.sceneStatus);
+        Assert.Equal(1, Game.UI.sceneStatus);
     }
 
     [Fact]
@@ -115,15 +113,15 @@ public class RuleTests
         Game.Do("tap");
         Game.Until(() => Game.LandName == "PlainLand(Clone)");
         Game.Do("swipe 5000");
-        Game.Until(() => UI.sceneStatus == 2, 3);
+        Game.Until(() => Game.UI.sceneStatus == 2, 3);
         int best = GDataBank.Instance.BestScore_LOCAL;
         Assert.Equal(GDataBank.Instance.nowScore, best);
 
         Game.Do("restart", "tap", "wait 1.2", "swipe 5000");
-        Game.Until(() => UI.sceneStatus == 2, 10);
+        Game.Until(() => Game.UI.sceneStatus == 2, 10);
         Assert.True(GDataBank.Instance.nowScore < best);
         Assert.Equal(best, GDataBank.Instance.BestScore_LOCAL);
-        Assert.Equal("" + best, UI.text_BestScore.text);
+        Assert.Equal("" + best, Game.UI.text_BestScore.text);
     }
 
     [Fact]
@@ -149,7 +147,7 @@ public class RuleTests
         try
         {
             Game.Launch(1);
-            Assert.Equal(1, UI.GetComponent<CanvasScaler>().matchWidthOrHeight);
+            Assert.Equal(1, Game.UI.GetComponent<CanvasScaler>().matchWidthOrHeight);
         }
         finally { Screen.SetSize(1080, 1920); }
     }
@@ -209,7 +207,7 @@ public class RuleTests
         // Thrown by a trampoline over the platform after it and the fall zones.
         Game.Launch(5, stage: 4);
         Game.Do("tap");
-        Game.Until(() => UI.sceneStatus == 2, 100);
+        Game.Until(() => Game.UI.sceneStatus == 2, 100);
         Assert.True(Game.Ball.transform.position.y < GStageMaker.Instance.nowLastLand.transform.position.y - 59);
         Assert.False(GCameraController.Instance.normalCamerafollow);
         Assert.Contains("dieSound", Engine.soundsStarted);
