@@ -114,7 +114,7 @@ public static class GameScene
     static GameObject CourseLand(string name, int type, Action<LandInformation> settings)
     {
         var land = MakeLand(name, type, LandLength, settings);
-        Trigger(land, "FallZone", Vector3.zero, Vector3.one, "Untagged", typeof(DieCollider));
+        Trigger(land, "FallZone", Vector3.zero, new Vector3(1, 1, 1), "Untagged", typeof(DieCollider));
         return land;
     }
 

@@ -158,8 +158,12 @@ public class JobTests
     {
         Game.Launch(1);
         Game.Do("tap");
+        int theme = Game.UI.beforeColorNum;
         Game.Until(() => GDataBank.Instance.stageStack == 1);
         Assert.Contains("stageStackClearSound", Engine.soundsStarted);
+        Assert.NotEqual(theme, Game.UI.beforeColorNum);
+        Assert.Equal((Color)Game.UI.bacgroundMapColor[Game.UI.beforeColorNum], Game.UI.backgroundMap.color);
+        Assert.Contains(Engine.ActiveComponents<Image>(), i => i.gameObject.name == "WhitePan(Clone)" && i.color.r == 0);
         Assert.Equal(Game.UI.stageBar.fillStatus_small, Game.UI.stageBar.stageStackRects[1].sprite);
         Assert.Equal(Game.UI.stageBar.emptyStatus_small, Game.UI.stageBar.stageStackRects[2].sprite);
         Assert.False(Game.Body.isKinematic);

@@ -88,10 +88,18 @@ public class RuleTests
     [Fact]
     public void AStrikeScoresTwoHundredAPinAndAPartialOneHundred()
     {
+        int before = 0, after = 0;
+        bool Counted()
+        {
+            before = after;
+            after = GDataBank.Instance.nowScore;
+            return PinText != "";
+        }
         Game.Launch(1);
         Game.Do("tap");
-        Game.Until(() => PinText != "");
+        Game.Until(Counted);
         Assert.Equal("STRIKE !", PinText);
+        Assert.Equal(1200, after - before);
         Assert.True(GCameraController.Instance.strikeParticle.All(p => p.isPlaying));
         Game.Do("wait 1");
         Assert.Equal("STRIKE BONUS + 1200", PinText);
@@ -99,8 +107,9 @@ public class RuleTests
         // Steered a little aside, the ball drops beside the point of the triangle.
         Game.Launch(1);
         Game.Do("tap", "wait 1.2", "swipe 70");
-        Game.Until(() => PinText != "");
+        Game.Until(Counted);
         Assert.Equal("PIN X4", PinText);
+        Assert.Equal(400, after - before);
         Assert.False(GCameraController.Instance.strikeParticle.Any(p => p.isPlaying));
         Game.Do("wait 1");
         Assert.Equal("BONUS + 400", PinText);
