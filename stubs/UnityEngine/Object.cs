@@ -46,7 +46,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public Component AddComponent(Type type)
@@ -56,7 +55,6 @@ namespace UnityEngine
             components.Add(c);
             return c;
         }
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public T GetComponent<T>()
         {
