@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class GameScene
 {
-    public const float LandLength = 40f, LandWidth = 8f, LastLandLength = 60f;
+    const float LandLength = 40f, LandWidth = 8f, LastLandLength = 60f;
 
     /// <summary>The restart button, shown on the result screen.</summary>
     public static GameObject RestartButton;
