@@ -55,7 +55,8 @@ namespace UnityEngine
         {
             var rot = transform.rotation;
             var h = HalfExtents;
-            var local = Quaternion.Inverse(rot) * (p - WorldCenter);
+            var centre = WorldCenter;
+            var local = Quaternion.Inverse(rot) * (p - centre);
             var c = new Vector3(Math.Clamp(local.x, -h.x, h.x), Math.Clamp(local.y, -h.y, h.y), Math.Clamp(local.z, -h.z, h.z));
             Vector3 n;
             if ((local - c).magnitude > 1e-5f) n = (local - c).normalized;
@@ -68,7 +69,7 @@ namespace UnityEngine
                 else { n = new Vector3(0, 0, Math.Sign(local.z) >= 0 ? 1 : -1); c.z = h.z * n.z; }
             }
             normal = rot * n;
-            return WorldCenter + rot * c;
+            return centre + rot * c;
         }
 
         internal bool Raycast(Ray ray, out float distance)
@@ -191,10 +192,11 @@ namespace UnityEngine
                     }
                     else if (other is SphereCollider ball && (other.isTrigger || otherBody == null || bodies.IndexOf(otherBody) > i))
                     {
-                        var delta = sphere.WorldCenter - ball.WorldCenter;
+                        var otherCentre = ball.WorldCenter;
+                        var delta = sphere.WorldCenter - otherCentre;
                         float dist = delta.magnitude, reach = sphere.WorldRadius + ball.WorldRadius;
                         var normal = dist > 1e-5f ? delta / dist : Vector3.up;
-                        point = ball.WorldCenter + normal * ball.WorldRadius;
+                        point = otherCentre + normal * ball.WorldRadius;
                         touches = dist < reach + (other.isTrigger ? 0 : contactSlop);
                         if (touches && !other.isTrigger && !body.isKinematic)
                             Separate(body, otherBody, normal, reach - dist);
