@@ -533,6 +533,7 @@ public class GUiController : MonoBehaviour
         {
             // Skipped when already on Main (0), so a repeat call only resets the stage bar.
             GCameraController.Instance.playerControllEnable = true;
+            GCameraController.Instance.isGatter = false;
 
             //게임 시작 준비 함수 호출
             GGameManager.Instance.EndGame_AllDestroy_RecordNowScore();

@@ -139,9 +139,11 @@ public class JobTests
     [Fact]
     public void RestartBuildsANewCourseAndReturnsToTheMainScreen()
     {
-        Game.Launch(1);
-        Game.Do("tap", "wait 1.2", "swipe 5000", "wait 4");
-        Assert.Equal(2, Game.UI.sceneStatus);
+        // A death past a gatter, which locks steering for the rest of that run.
+        Game.Launch(7);
+        Game.Do("tap", "wait 1.2", "swipe 330");
+        Game.Until(() => GCameraController.Instance.isGatter);
+        Game.Until(() => Game.UI.sceneStatus == 2);
         var oldStart = GStageMaker.Instance.nowStartLand;
         Game.Do("restart", "wait 0.5");
         Assert.Equal(0, Game.UI.sceneStatus);
@@ -151,6 +153,8 @@ public class JobTests
         Assert.Equal(new Vector3(0, 25, 0).ToString(), Game.Ball.transform.position.ToString());
         Game.Do("tap", "wait 1");
         Assert.Equal(0.8f, GSoundController.Instance.GetComponent<AudioSource>().volume, 2);
+        Game.Do("wait 0.2", "swipe 200");
+        Assert.True(Game.Ball.transform.position.x > 2);
     }
 
     [Fact]
