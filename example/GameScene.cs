@@ -12,9 +12,6 @@ public static class GameScene
 {
     const float LandLength = 40f, LandWidth = 8f, LastLandLength = 60f;
 
-    /// <summary>The restart button, shown on the result screen.</summary>
-    public static GameObject RestartButton;
-
     public static void Build(int seed)
     {
         Engine.Reset(seed);
@@ -261,9 +258,8 @@ public static class GameScene
         // The message template is in the scene but clear; each copy is made opaque.
         ui.text_Message = Text(canvas, "Message", "");
         ui.text_Message.color = new Color(1, 1, 1, 0);
-        RestartButton = Child(canvas, "RestartButton", Vector3.zero, typeof(RectTransform), typeof(Image));
-        RestartButton.SetActive(false);
-        ui.button_Restart = RestartButton;
+        ui.button_Restart = Child(canvas, "RestartButton", Vector3.zero, typeof(RectTransform), typeof(Image));
+        ui.button_Restart.SetActive(false);
         ui.progressBar = UI<Slider>(canvas, "ProgressSlider", false);
         ui.messageBowl_inCanvas = Child(canvas, "MessageBowl", Vector3.zero, typeof(RectTransform)).transform;
 

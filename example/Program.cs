@@ -55,7 +55,7 @@ public static class Program
                 return true;
             case "restart":
                 // The button's click handler, where the button is shown.
-                if (GameScene.RestartButton.activeInHierarchy) GUiController.Instance.WhenGameRestart();
+                if (GUiController.Instance.button_Restart.activeInHierarchy) GUiController.Instance.WhenGameRestart();
                 else Console.WriteLine("The restart button is not shown.");
                 Engine.Frame();
                 return true;
@@ -86,7 +86,7 @@ public static class Program
             Console.WriteLine("  " + text.gameObject.name + ": " + text.text.Replace("\n", " "));
         if (ui.progressBar.gameObject.activeInHierarchy)
             Console.WriteLine($"  progress: {ui.progressBar.value} of {ui.progressBar.minValue}..{ui.progressBar.maxValue}" +
-                              $", bar fill {GUiController.Instance.GetComponent<ProgressBar>().fillProduct.fillAmount:F2}");
+                              $", bar fill {ui.GetComponent<ProgressBar>().fillProduct.fillAmount:F2}");
         var ball = GPlayerSpawner.Instance.nowPlayer;
         if (ball) Console.WriteLine("  ball at " + ball.transform.position);
         if (Engine.soundsStarted.Count > 0) Console.WriteLine("  sounds: " + string.Join(", ", Engine.soundsStarted));

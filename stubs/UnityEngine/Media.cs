@@ -1,6 +1,7 @@
 // A stand-in for the game engine: camera, sound, particles, sprites, materials and the canvas. Nothing
 // is drawn or heard; each keeps the state that the scripts read.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -9,15 +10,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public Color backgroundColor;
 
-        public static Camera main
-        {
-            get
-            {
-                foreach (var cam in Engine.ActiveComponents<Camera>())
-                    if (cam.CompareTag("MainCamera")) return cam;
-                return null;
-            }
-        }
+        public static Camera main => Engine.ActiveComponents<Camera>().FirstOrDefault(cam => cam.CompareTag("MainCamera"));
 
         // A ray from the camera through the screen point, by the vertical field of view and the
         // screen's aspect.
