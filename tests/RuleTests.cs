@@ -88,31 +88,26 @@ public class RuleTests
     [Fact]
     public void AStrikeScoresTwoHundredAPinAndAPartialOneHundred()
     {
-        int before = 0, after = 0;
-        bool Counted()
+        void Bowl(string pinText, int score, bool strike, string bonus, params string[] commands)
         {
-            before = after;
-            after = GDataBank.Instance.nowScore;
-            return PinText != "";
+            int before = 0, after = 0;
+            Game.Launch(1);
+            Game.Do(commands);
+            Game.Until(() =>
+            {
+                before = after;
+                after = GDataBank.Instance.nowScore;
+                return PinText != "";
+            });
+            Assert.Equal(pinText, PinText);
+            Assert.Equal(score, after - before);
+            Assert.All(GCameraController.Instance.strikeParticle, p => Assert.Equal(strike, p.isPlaying));
+            Game.Do("wait 1");
+            Assert.Equal(bonus, PinText);
         }
-        Game.Launch(1);
-        Game.Do("tap");
-        Game.Until(Counted);
-        Assert.Equal("STRIKE !", PinText);
-        Assert.Equal(1200, after - before);
-        Assert.True(GCameraController.Instance.strikeParticle.All(p => p.isPlaying));
-        Game.Do("wait 1");
-        Assert.Equal("STRIKE BONUS + 1200", PinText);
-
+        Bowl("STRIKE !", 1200, true, "STRIKE BONUS + 1200", "tap");
         // Steered a little aside, the ball drops beside the point of the triangle.
-        Game.Launch(1);
-        Game.Do("tap", "wait 1.2", "swipe 70");
-        Game.Until(Counted);
-        Assert.Equal("PIN X4", PinText);
-        Assert.Equal(400, after - before);
-        Assert.False(GCameraController.Instance.strikeParticle.Any(p => p.isPlaying));
-        Game.Do("wait 1");
-        Assert.Equal("BONUS + 400", PinText);
+        Bowl("PIN X4", 400, false, "BONUS + 400", "tap", "wait 1.2", "swipe 70");
     }
 
     [Fact]
