@@ -85,7 +85,7 @@ public class GGameManager : MonoBehaviour
             if (delTime > 0.1f)
             {
                 GDataBank.Instance.nowScore += 1;
-                delTime = 0;
+                delTime -= 0.1f;
             }
         }
         

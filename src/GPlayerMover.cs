@@ -74,6 +74,9 @@ public class GPlayerMover : MonoBehaviour
 
     public bool isBoosting;
 
+    // True while GatterPreventMoving holds the steering lock.
+    private bool isGatterLocked;
+
     private void FixedUpdate()
     {
         // Extra acceleration on top of Unity gravity, scaled by gravityScale; a scale of 2 adds
@@ -109,8 +112,8 @@ public class GPlayerMover : MonoBehaviour
     void Update()
     {
         // Control locked by IsBlockSide is released again on the next frame; the gatter lock is
-        // only held while its own coroutine keeps setting it.
-        if (!GCameraController.Instance.playerControllEnable)
+        // held until its own coroutine releases it.
+        if (!GCameraController.Instance.playerControllEnable && !isGatterLocked)
         {
             GCameraController.Instance.playerControllEnable = true;
         }
@@ -163,12 +166,14 @@ public class GPlayerMover : MonoBehaviour
     private IEnumerator GatterPreventMoving(int previousStage, int previousStageStack)
     {
         GCameraController.Instance.playerControllEnable = false;
+        isGatterLocked = true;
 
         while (true)
         {
             if (previousStage != GDataBank.Instance.PresentStage_LOCAL ||
                 previousStageStack != GDataBank.Instance.stageStack)
             {
+                isGatterLocked = false;
                 GCameraController.Instance.playerControllEnable = true;
                 break;
             }

@@ -207,8 +207,8 @@ public class GUiController : MonoBehaviour
         //알파값 조정할 친구
         float alpha = 0;
 
-        // This rising loop has no yield, so the fade-in finishes within a single frame. Alpha is
-        // in byte units and color.a is 0-1, so the loop ends once alpha passes about 217.
+        // The fade-in steps once per frame, like the fade-out below. Alpha is in byte units and
+        // color.a is 0-1, so the loop ends once alpha passes about 217.
         while (true)
         {
             alpha += speed;
@@ -221,6 +221,7 @@ public class GUiController : MonoBehaviour
             {
                 break;
             }
+            yield return new WaitForEndOfFrame();
         }
 
         // The fade-out steps once per frame. With speed 5 it falls from about 220 to below 26 in

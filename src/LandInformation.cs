@@ -69,13 +69,13 @@ public class LandInformation : MonoBehaviour
   
         if (GetSuccessCheckAsPercent(boosterEnablePercent))
         {
-            GameObject boosterSprite = Instantiate(GStageMaker.Instance.boostPrefab);
-            boosterSprite.transform.SetParent(transform);
             // A booster is placed only on box-collider platforms; mesh platforms roll the chance
             // but get nothing placed. It sits 0.3 of the platform length past the centre, 0.1
             // above the top, and is scaled to the platform's width.
             if (transform.GetComponent<BoxCollider>() != null)
             {
+                GameObject boosterSprite = Instantiate(GStageMaker.Instance.boostPrefab);
+                boosterSprite.transform.SetParent(transform);
                 float zPos = transform.position.z + transform.GetComponent<BoxCollider>().bounds.size.z * 0.5f - transform.GetComponent<BoxCollider>().bounds.size.z * 0.2f;
                 float landSizeX = transform.GetComponent<BoxCollider>().bounds.size.x;
                 float initialSpriteSizeX = boosterSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x;

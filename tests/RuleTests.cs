@@ -62,6 +62,7 @@ public class RuleTests
         float x = Game.Ball.transform.position.x;
         Game.Do("swipe 300");
         Assert.Equal(x, Game.Ball.transform.position.x);
+        Assert.False(GCameraController.Instance.playerControllEnable);
     }
 
     [Fact]
