@@ -61,8 +61,8 @@ public class GCameraController : MonoBehaviour
 
     public Camera RayCamera;
 
-    private float deltime = 0;
-    private float deltime2 = 0;
+    private float positionLerpTime = 0;
+    private float rotationLerpTime = 0;
 
     public ParticleSystem[] strikeParticle;
 
@@ -255,7 +255,7 @@ public class GCameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// deltime2 is a field, so a second call while one is running shares the same timer and both
+    /// rotationLerpTime is a field, so a second call while one is running shares the same timer and both
     /// finish early.
     /// </summary>
     public IEnumerator CameraAngleTurn(Quaternion targetRotation)
@@ -269,17 +269,17 @@ public class GCameraController : MonoBehaviour
             // Each step of about 0.01 s adds 0.01 to the lerp factor, so roughly 100 steps, about
             // 1 s, before it snaps to the target.
             yield return new WaitForSeconds(0.01f);
-            deltime2 += 0.01f;
-            if (deltime2 > 1)
+            rotationLerpTime += 0.01f;
+            if (rotationLerpTime > 1)
             {
                 Camera.main.transform.localRotation = targetRotation;
                 cameraRotChangeEnd = true;
-                deltime2 = 0;
+                rotationLerpTime = 0;
                 break;
             }
 
             Camera.main.transform.localRotation =
-                Quaternion.Lerp(presentRotation, targetRotation, deltime2);
+                Quaternion.Lerp(presentRotation, targetRotation, rotationLerpTime);
         }
     }
 
@@ -296,18 +296,18 @@ public class GCameraController : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(0.01f);
-            deltime += 0.01f;
-            if (deltime > 1)
+            positionLerpTime += 0.01f;
+            if (positionLerpTime > 1)
             {
                 Camera.main.transform.localPosition = targetPosition;
                 cameraPosChangeEnd = true;
                 Camera.main.transform.GetComponent<MainCameraFix>().cameraFix = true;
-                deltime = 0;
+                positionLerpTime = 0;
                 break;
             }
 
             Camera.main.transform.localPosition =
-                Vector3.Lerp(presentRotation, targetPosition, deltime);
+                Vector3.Lerp(presentRotation, targetPosition, positionLerpTime);
         }
     }
     

@@ -31,7 +31,7 @@ public class GDataBank : MonoBehaviour
     public float startLandposZ;
     public float lastLandposZ;
     public float playerPositionfromStart;
-    private int asoInt;
+    private int lastPlayerZ;
 
     /// <summary>
     /// Score of the current run; flyingScore gathers airborne points until GGameManager adds them
@@ -61,10 +61,10 @@ public class GDataBank : MonoBehaviour
     {
         // playerPositionfromStart holds the player's Z truncated to whole units.
         if (GPlayerSpawner.Instance.nowPlayer != null)
-            if (asoInt != 0 || asoInt != (int) GPlayerSpawner.Instance.nowPlayer.transform.position.z)
+            if (lastPlayerZ != 0 || lastPlayerZ != (int) GPlayerSpawner.Instance.nowPlayer.transform.position.z)
             {
                 playerPositionfromStart = (int) GPlayerSpawner.Instance.nowPlayer.transform.position.z;
-                asoInt = (int) GPlayerSpawner.Instance.nowPlayer.transform.position.z;
+                lastPlayerZ = (int) GPlayerSpawner.Instance.nowPlayer.transform.position.z;
             }
     }
 

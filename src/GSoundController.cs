@@ -87,14 +87,14 @@ public class GSoundController : MonoBehaviour
         Destroy(inst_AudioPlayer.gameObject);
     }
 
-    private int asoint1;
+    private int previousBGM;
     public void BGMrefresh()
     {
         // The last track is re-rolled away from so it does not play twice in a row; with one track
         // there is no re-roll and that track repeats.
         int selectedBGM = Random.Range(0, backgroundMusic.Length);
 
-        while (selectedBGM == asoint1 && backgroundMusic.Length > 1)
+        while (selectedBGM == previousBGM && backgroundMusic.Length > 1)
         {
             selectedBGM = Random.Range(0, backgroundMusic.Length);
         }
@@ -102,7 +102,7 @@ public class GSoundController : MonoBehaviour
         transform.GetComponent<AudioSource>().clip = backgroundMusic[selectedBGM];
         transform.GetComponent<AudioSource>().Play();
 
-        asoint1 = selectedBGM;
+        previousBGM = selectedBGM;
     }
 
 

@@ -47,7 +47,7 @@ public class GStageMaker : MonoBehaviour
     private bool isDeepSpectrum;
     #endregion
 
-    void MaplistMake(int m_m_stageNum, int m_m_stageStack)
+    void MaplistMake(int m_stageNum, int m_stageStack)
     {
         // Stage 0 gives ratio 0 and stage 40 or higher gives 1, so the list length runs from 10 to
         // 100; stage 20 gives Lerp(10,100,0.5) = 55 platforms.
@@ -62,7 +62,7 @@ public class GStageMaker : MonoBehaviour
         
         for (int i = 0; i < amount; i++)
         {
-            prefabList.Add(RandomINT_useStage_StageStack(m_m_stageNum, m_m_stageStack));
+            prefabList.Add(RandomINT_useStage_StageStack(m_stageNum, m_stageStack));
         }
     }
 
@@ -76,24 +76,24 @@ public class GStageMaker : MonoBehaviour
 
         if (m_stageStack== 4)
         {
-            int lander = m_stageNum + 3;
+            int landRange = m_stageNum + 3;
 
-            if (lander>landPrefab.Length)
+            if (landRange>landPrefab.Length)
             {
-                lander = landPrefab.Length;
+                landRange = landPrefab.Length;
             }
-            return Random.Range(0, lander);
+            return Random.Range(0, landRange);
 
         }
         else
         {
-            int lander = m_stageNum + 2;
+            int landRange = m_stageNum + 2;
 
-            if (lander>landPrefab.Length)
+            if (landRange>landPrefab.Length)
             {
-                lander = landPrefab.Length;
+                landRange = landPrefab.Length;
             }
-            return Random.Range(0, lander);
+            return Random.Range(0, landRange);
         }
     }
 

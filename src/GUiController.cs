@@ -121,12 +121,12 @@ public class GUiController : MonoBehaviour
     /// <summary>
     /// Starts at -1 so the first flyingScore above 10 always counts as a change.
     /// </summary>
-    int asoInt = -1;
+    int lastFlyingScore = -1;
     private void Update()
     {
 
-        //asoInt와 flyingScore가 같지 않으면 
-        if (asoInt != GDataBank.Instance.flyingScore && GDataBank.Instance.flyingScore > 10)
+        //lastFlyingScore와 flyingScore가 같지 않으면 
+        if (lastFlyingScore != GDataBank.Instance.flyingScore && GDataBank.Instance.flyingScore > 10)
         {
             //사운드가 실행 중이지 않다면
             if (!GSoundController.Instance.flyingTallyUpStartSound.isPlaying)
@@ -146,7 +146,7 @@ public class GUiController : MonoBehaviour
 
 
             //어식수 동일화
-            asoInt = GDataBank.Instance.flyingScore;
+            lastFlyingScore = GDataBank.Instance.flyingScore;
 
         }
 
