@@ -291,7 +291,7 @@ public class GCameraController : MonoBehaviour
     {
         cameraPosChangeEnd = false;
 
-        var presentRotation = Camera.main.transform.localPosition;
+        var presentPosition = Camera.main.transform.localPosition;
 
         while (true)
         {
@@ -307,7 +307,7 @@ public class GCameraController : MonoBehaviour
             }
 
             Camera.main.transform.localPosition =
-                Vector3.Lerp(presentRotation, targetPosition, positionLerpTime);
+                Vector3.Lerp(presentPosition, targetPosition, positionLerpTime);
         }
     }
     

@@ -117,7 +117,7 @@ public class LandInformation : MonoBehaviour
                 addYSize = new Vector3(0, transform.GetComponent<BoxCollider>().bounds.size.y * 0.5f + 0.1f, 0);
             }
 
-            perfectSpriteMake.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z) + addYSize;
+            perfectSpriteMake.transform.position = transform.position + addYSize;
 
             float landSizeZ;
             if (transform.GetComponent<MeshCollider>() != null)
@@ -131,8 +131,8 @@ public class LandInformation : MonoBehaviour
 
 
             // The sprite's y size is stretched to the platform length in z; x is fixed at 0.066.
-            float initialSpriteSizeX = perfectSpriteMake.GetComponent<SpriteRenderer>().sprite.bounds.size.y;
-            float spriteScale = landSizeZ / initialSpriteSizeX;
+            float initialSpriteSizeY = perfectSpriteMake.GetComponent<SpriteRenderer>().sprite.bounds.size.y;
+            float spriteScale = landSizeZ / initialSpriteSizeY;
 
             nowPerfectLind = perfectSpriteMake;
             perfectSpriteMake.transform.localScale = new Vector3(0.066f, spriteScale, 1f);

@@ -43,9 +43,8 @@ public class MainCameraFix : MonoBehaviour
         {
             if (cameraFix == false)
             {
-                float buggySetting = GCameraController.Instance.target.position.x;
                 // Follows the target's world x scaled by cameraMoveRange, from 0 to 2.
-                transform.localPosition = new Vector3(buggySetting * cameraMoveRange, transform.localPosition.y, transform.localPosition.z);
+                transform.localPosition = new Vector3(GCameraController.Instance.target.position.x * cameraMoveRange, transform.localPosition.y, transform.localPosition.z);
             }
         }
     }
