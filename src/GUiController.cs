@@ -199,9 +199,8 @@ public class GUiController : MonoBehaviour
         Image inst_pan = Instantiate(whitePan);
         //흰색으로 칠한다
         inst_pan.transform.SetParent(thisUICanvas.transform);
-        // GetComponent here returns inst_pan itself, since the clone is already an Image.
-        inst_pan.GetComponent<Image>().color = initialColor;
-        inst_pan.rectTransform.anchoredPosition = (Vector3)new Vector3(0, 0, 0);
+        inst_pan.color = initialColor;
+        inst_pan.rectTransform.anchoredPosition = new Vector3(0, 0, 0);
         inst_pan.gameObject.SetActive(true);
 
         //알파값 조정할 친구
@@ -215,9 +214,9 @@ public class GUiController : MonoBehaviour
 
             // The float is cast to a byte, so speed must be greater than 0 or this loop never
             // ends.
-            inst_pan.GetComponent<Image>().color = new Color32(initialColor.r, initialColor.g, initialColor.b, (byte)alpha);
+            inst_pan.color = new Color32(initialColor.r, initialColor.g, initialColor.b, (byte)alpha);
 
-            if (inst_pan.GetComponent<Image>().color.a > 0.85)
+            if (inst_pan.color.a > 0.85)
             {
                 break;
             }
@@ -230,9 +229,9 @@ public class GUiController : MonoBehaviour
         {
             alpha -= speed;
 
-            inst_pan.GetComponent<Image>().color = new Color32(initialColor.r, initialColor.g, initialColor.b, (byte)alpha);
+            inst_pan.color = new Color32(initialColor.r, initialColor.g, initialColor.b, (byte)alpha);
 
-            if (inst_pan.GetComponent<Image>().color.a < 0.1)
+            if (inst_pan.color.a < 0.1)
             {
                 Destroy(inst_pan.gameObject);
                 break;
@@ -435,7 +434,7 @@ public class GUiController : MonoBehaviour
                 GCameraController.Instance.StrikeParticlePlayTrueFalse(false);
 
                 //페이드 인아웃
-                StartCoroutine(ColorFadeInOut((UnityEngine.Color32)Color.black, 5));
+                StartCoroutine(ColorFadeInOut(Color.black, 5));
 
                 MainCameraFix.Instance.isCenter = false;
                 GCameraController.Instance.isGatter = false;

@@ -51,7 +51,7 @@ public class ResolutionManager : MonoBehaviour
         }
 
         // present screen resolution 9/18.5 (ex. iPhone X)
-        float nowScreenResolution = (float)Screen.height / (float)Screen.width;
+        float nowScreenResolution = (float)Screen.height / Screen.width;
 
         // A screen at least as tall as the target (for example 2436/1125 ≈ 2.17) matches width
         // (0); a wider screen matches height (1).
@@ -59,12 +59,12 @@ public class ResolutionManager : MonoBehaviour
         {
             // default 1920/1080
             // ex)1080, 1920
-            canvasScaler.GetComponent<CanvasScaler>().matchWidthOrHeight = 0;
+            canvasScaler.matchWidthOrHeight = 0;
         }
         else
         {
             // 1080, 2278.444 (ex. iPhone X)
-            canvasScaler.GetComponent<CanvasScaler>().matchWidthOrHeight = 1;
+            canvasScaler.matchWidthOrHeight = 1;
         }
     }
 }
