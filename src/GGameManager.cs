@@ -69,9 +69,9 @@ public class GGameManager : MonoBehaviour
             Application.Quit();
         }
         
-        // Score only counts while sceneStatus is 1; the quit check above still runs in every
+        // Score only counts while sceneStatus is InGame; the quit check above still runs in every
         // state.
-        if (GUiController.Instance.sceneStatus != 1)
+        if (GUiController.Instance.sceneStatus != (int)GUiController.SceneStatus.InGame)
         {
             return;
         }

@@ -136,7 +136,7 @@ public class GPlayerMover : MonoBehaviour
 
         // The first touch on the ready screen starts play, but only after the camera's 0.1 s start
         // delay.
-        if (Input.GetMouseButtonDown(0) && GUiController.Instance.sceneStatus == 0 &&
+        if (Input.GetMouseButtonDown(0) && GUiController.Instance.sceneStatus == (int)GUiController.SceneStatus.Main &&
             GCameraController.Instance.startAvailabe)
         {
             GUiController.Instance.WhenInGameStarted();

@@ -48,8 +48,8 @@ public class GUiController : MonoBehaviour
     public enum SceneStatus
     {
         /// <summary>
-        /// Values match sceneStatus: 0 Main, 1 InGame, 2 Result; the When* methods compare against
-        /// these raw ints.
+        /// Values match sceneStatus: 0 Main, 1 InGame, 2 Result; sceneStatus stays an int, so it is
+        /// compared against these as ints.
         /// </summary>
         Main, InGame, Result
     }
@@ -529,7 +529,7 @@ public class GUiController : MonoBehaviour
     public void WhenGameRestart()
     {
         //scene 상태가 0 즉, Main 상태가 아니라면
-        if (sceneStatus != 0)
+        if (sceneStatus != (int)SceneStatus.Main)
         {
             // Skipped when already on Main (0), so a repeat call only resets the stage bar.
             GCameraController.Instance.playerControllEnable = true;
@@ -545,7 +545,7 @@ public class GUiController : MonoBehaviour
             button_Restart.SetActive(false);
 
             //sceneStatus 0
-            sceneStatus = 0;
+            sceneStatus = (int)SceneStatus.Main;
 
             text_BestScore.gameObject.SetActive(false);
             tutorialBar.gameObject.SetActive(true);
@@ -599,13 +599,13 @@ public class GUiController : MonoBehaviour
     public void WhenPlayerDie()
     {
         //scene 상태가 2 즉, 사망 상태가 아니란 뜻
-        if (sceneStatus != 2)
+        if (sceneStatus != (int)SceneStatus.Result)
         {
             //카메라를 원점으로 복귀
             GCameraController.Instance.ResetCamera();
 
             //sceneStatus 2
-            sceneStatus = 2;
+            sceneStatus = (int)SceneStatus.Result;
 
             //최고 점수 화면 표시
             text_BestScore.SetText("" + GDataBank.Instance.BestScore_LOCAL);
@@ -654,14 +654,14 @@ public class GUiController : MonoBehaviour
     public void WhenInGameStarted()
     {
         //scene 상태가 1 즉, inGame 상태가 아니란 뜻
-        if (sceneStatus != 1)
+        if (sceneStatus != (int)SceneStatus.InGame)
         {
             GCameraController.Instance.playerControllEnable = true;
             // Turns physics on for the player, so nowPlayer must already be spawned.
             GPlayerSpawner.Instance.nowPlayer.GetComponent<Rigidbody>().isKinematic = false;
 
             //sceneStatus 1
-            sceneStatus = 1;
+            sceneStatus = (int)SceneStatus.InGame;
 
             //스테이지바 내부 내용을 초기화해준다
             stageBar.RefreshStageBar();
